@@ -1,7 +1,6 @@
 using Core.Audio;
 using Core.Utils;
 using UnityEngine;
-using UnityEngine.Audio;
 
 public class BallStandard : Ball
 {

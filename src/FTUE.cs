@@ -1,4 +1,3 @@
-using Core.UI;
 using Core.Utils;
 using FalafelServerObjects;
 using Kanga.Utils;

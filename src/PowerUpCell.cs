@@ -6,11 +6,11 @@ using System;
 using FalafelServerObjects;
 using Core.Localisation;
 using Core.Ads;
-using Core.Events;
 using Kanga.Market;
 using Kanga.Utils;
 using KangaObjects;
 using Core;
+using UI.Popups;
 
 /// <summary>
 /// One boost button in the panel: rewarded-ad boosts unlock on a finished video, and the MULTIPLIER
@@ -110,7 +110,7 @@ public class PowerUpCell : BaseItemCell
     //Is this the tutorial we are in
     private bool IsTutorial()
     {
-        if (FTUE.Instance.CurrentTutorial() == (int)FTUE.Tutorials.POWER_UPS)
+        if (FTUE.Instance.CurrentTutorial() == (int)FTUE.POWER_UP_TUTORIAL)
         {
             return true;
         }

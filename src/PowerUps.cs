@@ -4,7 +4,6 @@ using Core.Utils;
 using FalafelServerObjects;
 using Core.Analytics;
 using Core.Ads;
-using Core.Events;
 using Kanga.Utils;
 
 /// <summary>
