@@ -158,7 +158,6 @@ public class FTUE : MonoSingleton<FTUE>
         if (m_fullTutorial != settings.gameplaySettings.tutorialSettings.fullTutorial)
         {
             // Handlers are removed before Configure adds them again, so none is subscribed twice.
-            KangaEvents.GameSettingsUpdated -= HandleGameSettingsUpdated;
             GameplayEvents.PowerUpActivated -= HandlePowerUpActivated;
             GameplayEvents.UpgradePurchased -= HandleUpgradePurchased;
             GameplayEvents.LevelUp -= HandleLevelUp;

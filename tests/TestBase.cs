@@ -1,22 +1,45 @@
 using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Core.Ads;
+using Core.Analytics;
+using Kanga;
+using Kanga.Market;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Each test starts with nothing loaded and nothing saved, and builds the example's scene.
+/// Each test starts with nothing loaded, nothing saved and the stand-ins as the host leaves them.
 /// </summary>
 public abstract class TestBase : IDisposable
 {
+    static readonly string s_shippedDocuments = Server.DocumentsPath;
+
     protected TestBase()
     {
         Host.Unload();
         PlayerPrefs.DeleteAll();
+        Server.DocumentsPath = s_shippedDocuments;
+        Application.persistentDataPath = Directory.CreateTempSubdirectory("falafel-test").FullName;
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Application.version = "1.0.0";
+        AdsManager.Instance.SetRewardAdAvailable(true);
+        InventoryItemManager.Instance.SetOwnedForTest("double_revenue", false);
+        Dispatcher.SentEvents.Clear();
     }
 
+    /// <summary>
+    /// Running power-ups end before the scene goes, so their static multipliers do not carry over.
+    /// </summary>
     public void Dispose()
     {
+        foreach (ScriptablePowerUp.Type type in Enum.GetValues<ScriptablePowerUp.Type>())
+        {
+            GameplayEvents.SendPowerUpActivated(type, false);
+        }
         Host.Unload();
     }
 
@@ -26,5 +49,34 @@ public abstract class TestBase : IDisposable
         {
             Host.Frame(dt);
         }
+    }
+
+    /// <summary>
+    /// Serves a copy of the shipped documents with the "game" settings edited.
+    /// </summary>
+    protected static void ServeSettings(Action<JsonNode> edit)
+    {
+        string folder = Directory.CreateTempSubdirectory("falafel-docs").FullName;
+        foreach (string file in Directory.GetFiles(s_shippedDocuments, "*.json", SearchOption.AllDirectories))
+        {
+            string copy = Path.Combine(folder, Path.GetRelativePath(s_shippedDocuments, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
+        string game = Path.Combine(folder, "game.json");
+        JsonNode settings = JsonNode.Parse(File.ReadAllText(game));
+        edit(settings[0]);
+        File.WriteAllText(game, settings.ToJsonString());
+        Server.DocumentsPath = folder;
+    }
+
+    protected static PowerUpCell PowerUpCell(Scene scene, ScriptablePowerUp.Type type)
+    {
+        return scene.Cells<PowerUpCell>(scene.powerUpsView).First(cell => cell.GetPowerUpType() == type);
+    }
+
+    protected static PowerUpBar[] Bars(Scene scene)
+    {
+        return scene.powerUpCounters.GetComponentsInChildren<PowerUpBar>();
     }
 }
