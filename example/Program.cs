@@ -13,7 +13,8 @@ public static class Program
     {
         s = Scene.Build();
         Frames(1, 0.1f);
-        Print("scene started");
+        Kanga.Market.ProductManager.Instance.FetchProducts();
+        Print("scene started, store answered");
 
         // Press the screen; every ball hits each pin and a wall, then falls into the kill zone.
         for (int press = 0; press < 6; press++)
