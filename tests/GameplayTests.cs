@@ -89,9 +89,7 @@ public class GameplayTests : TestBase
     public void PowerUpEffectsActWhileActiveAndEndWhenDeactivated()
     {
         InventoryItemManager.Instance.SetOwnedForTest("double_revenue", true);
-        Scene scene = Scene.Build();
-        Frames(1);
-        scene.powerUpsButton.onClick.Invoke();
+        Scene scene = BuildWithPowerUpsOpen();
         foreach (ScriptablePowerUp.Type type in new[] { BIGGER_BALLS, BOUNCY_BALLS, DOUBLE_DAMAGE, DOUBLE_FIRE, DOUBLE_PROFIT, MAKE_IT_RAIN })
         {
             PowerUpCell(scene, type).OnUsePressed();

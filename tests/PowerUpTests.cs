@@ -16,9 +16,7 @@ public class PowerUpTests : TestBase
     [Fact]
     public void PanelMakesOneCellPerPowerUpInSettingsOrderWithTitleDurationAndTint()
     {
-        Scene scene = Scene.Build();
-        Frames(1);
-        scene.powerUpsButton.onClick.Invoke();
+        Scene scene = BuildWithPowerUpsOpen();
         PowerUpCell[] cells = scene.Cells<PowerUpCell>(scene.powerUpsView);
 
         Assert.Equal(new[] { DOUBLE_PROFIT, DOUBLE_DAMAGE, MAKE_IT_RAIN, BIGGER_BALLS, DOUBLE_FIRE, BOUNCY_BALLS, MULTIPLIER }, cells.Select(c => c.GetPowerUpType()));
@@ -33,9 +31,7 @@ public class PowerUpTests : TestBase
     [Fact]
     public void WatchedAdRunsAPowerUpWhoseBarIsExtendedThenCountsDownAndEnds()
     {
-        Scene scene = Scene.Build();
-        Frames(1);
-        scene.powerUpsButton.onClick.Invoke();
+        Scene scene = BuildWithPowerUpsOpen();
         PowerUpCell cell = PowerUpCell(scene, DOUBLE_DAMAGE);
 
         cell.OnUsePressed();
@@ -63,9 +59,7 @@ public class PowerUpTests : TestBase
     [Fact]
     public void OfflineOpensNoConnectionAndAnUnavailableAdGreysTheCell()
     {
-        Scene scene = Scene.Build();
-        Frames(1);
-        scene.powerUpsButton.onClick.Invoke();
+        Scene scene = BuildWithPowerUpsOpen();
         PowerUpCell cell = PowerUpCell(scene, DOUBLE_FIRE);
 
         Application.internetReachability = NetworkReachability.NotReachable;
@@ -85,9 +79,7 @@ public class PowerUpTests : TestBase
     [Fact]
     public void ResumeRestoresBarsLessTheTimeAwayAndEndsExpiredOnes()
     {
-        Scene scene = Scene.Build();
-        Frames(1);
-        scene.powerUpsButton.onClick.Invoke();
+        Scene scene = BuildWithPowerUpsOpen();
         PowerUpCell(scene, MAKE_IT_RAIN).OnUsePressed();
         PowerUpCell(scene, DOUBLE_DAMAGE).OnUsePressed();
         Frames(1, 10f);
@@ -108,9 +100,7 @@ public class PowerUpTests : TestBase
     [Fact]
     public void ReturningFromAnAdLeavesTheBarsAlone()
     {
-        Scene scene = Scene.Build();
-        Frames(1);
-        scene.powerUpsButton.onClick.Invoke();
+        Scene scene = BuildWithPowerUpsOpen();
         PowerUpCell(scene, DOUBLE_DAMAGE).OnUsePressed();
         PowerUpBar bar = Bars(scene)[0];
         SaveDataManager.SetLong("suspend_timestamp_power", Date.GetEpochTimeMills() - 60000);
@@ -126,9 +116,7 @@ public class PowerUpTests : TestBase
     [Fact]
     public void DoubleRevenueIsShownPricedStaysUnpaidAndOnceOwnedHidesAndDoubles()
     {
-        Scene scene = Scene.Build();
-        Frames(1);
-        scene.powerUpsButton.onClick.Invoke();
+        Scene scene = BuildWithPowerUpsOpen();
         PowerUpCell cell = PowerUpCell(scene, MULTIPLIER);
         Assert.Equal("$2.99", Scene.Get<Text>(cell, "m_cost").text);
 

@@ -58,9 +58,7 @@ public class ServerTests : TestBase
     [Fact]
     public void SettingsUpdateRefreshesItsListeners()
     {
-        Scene scene = Scene.Build();
-        Frames(1);
-        scene.powerUpsButton.onClick.Invoke();
+        Scene scene = BuildWithPowerUpsOpen();
         Assert.Equal(0.8f, scene.ballMaterial.bounciness);
 
         ServeSettings(game =>

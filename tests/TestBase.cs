@@ -70,6 +70,14 @@ public abstract class TestBase : IDisposable
         Server.DocumentsPath = folder;
     }
 
+    protected static Scene BuildWithPowerUpsOpen()
+    {
+        Scene scene = Scene.Build();
+        Frames(1);
+        scene.powerUpsButton.onClick.Invoke();
+        return scene;
+    }
+
     protected static PowerUpCell PowerUpCell(Scene scene, ScriptablePowerUp.Type type)
     {
         return scene.Cells<PowerUpCell>(scene.powerUpsView).First(cell => cell.GetPowerUpType() == type);
