@@ -40,9 +40,13 @@ public class Kitty : MonoSingleton<Kitty>
         return InventoryItemManager.Instance.HasPurchasedProduct(product) ? 2 : 1;
     }
 
+    /// <summary>
+    /// Shows the graphic when double revenue is owned, and combines it with Double Profit's multiplier.
+    /// </summary>
     public void SetMultiplierGraphic()
     {
         m_multiplierGraphic.SetActive(DoubleRevenueMultiplier() > 1);
+        SetDoubleProfit(DoubleProfit.GetMutliplier() * DoubleRevenueMultiplier());
     }
 
     public void AddToKitty(ulong amount)

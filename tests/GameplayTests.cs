@@ -10,11 +10,6 @@ using static ScriptablePowerUp.Type;
 
 public class GameplayTests : TestBase
 {
-    static void HitPin(Scene scene, Ball ball)
-    {
-        Scene.Collide(ball.gameObject, scene.pins[0].gameObject, scene.pins[0].transform.position, new Vector2(0, 1));
-    }
-
     static UpgradeCell UpgradeCell(Scene scene, ScriptableUpgrade.Type type)
     {
         return scene.Cells<UpgradeCell>(scene.upgradesView).First(cell => cell.GetUpgradeType() == type);

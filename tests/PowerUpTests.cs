@@ -114,7 +114,7 @@ public class PowerUpTests : TestBase
     }
 
     [Fact]
-    public void DoubleRevenueIsShownPricedStaysUnpaidAndOnceOwnedHidesAndDoubles()
+    public void DoubleRevenueIsShownPricedStaysUnpaidAndOnceOwnedHidesAndDoublesWhatAPinHitPays()
     {
         Scene scene = BuildWithPowerUpsOpen();
         PowerUpCell cell = PowerUpCell(scene, MULTIPLIER);
@@ -123,13 +123,18 @@ public class PowerUpTests : TestBase
         cell.OnUsePressed();
         Assert.True(cell.gameObject.activeSelf);
         Assert.False(scene.multiplierGraphic.activeSelf);
-        Assert.Equal(1, scene.kitty.DoubleRevenueMultiplier());
+        scene.gameplay.OnScreenPressed();
+        HitPin(scene, scene.Balls()[0]);
+        Assert.Equal(1UL, scene.kitty.GetKittyAmount());
 
         InventoryItemManager.Instance.SetOwnedForTest("double_revenue", true);
+        HitPin(scene, scene.Balls()[0]);
+        Assert.Equal(2UL, scene.kitty.GetKittyAmount());
         ProductManager.Instance.FetchProducts();
         Assert.False(cell.gameObject.activeSelf);
         Assert.Equal("Purchased", Scene.Get<Text>(cell, "m_cost").text);
         Assert.True(scene.multiplierGraphic.activeSelf);
-        Assert.Equal(2, scene.kitty.DoubleRevenueMultiplier());
+        HitPin(scene, scene.Balls()[0]);
+        Assert.Equal(4UL, scene.kitty.GetKittyAmount());
     }
 }

@@ -83,6 +83,11 @@ public abstract class TestBase : IDisposable
         return scene.Cells<PowerUpCell>(scene.powerUpsView).First(cell => cell.GetPowerUpType() == type);
     }
 
+    protected static void HitPin(Scene scene, Ball ball)
+    {
+        Scene.Collide(ball.gameObject, scene.pins[0].gameObject, scene.pins[0].transform.position, new Vector2(0, 1));
+    }
+
     protected static PowerUpBar[] Bars(Scene scene)
     {
         return scene.powerUpCounters.GetComponentsInChildren<PowerUpBar>();
