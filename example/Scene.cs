@@ -57,6 +57,7 @@ public class Scene
         s.kitty = Add<Kitty>("Kitty", canvas);
         s.multiplierGraphic = Node("Multiplier", s.kitty.transform, false);
         Set(s.kitty, "m_cashText", Add<Text>("Cash", canvas), "m_kittyText", Add<Text>("KittyAmount", s.kitty.transform), "m_multiplierGraphic", s.multiplierGraphic);
+        Set(Add<Text>("ScoreCash", canvas).gameObject.AddComponent<CopyTextValue>(), "m_input", Get<Text>(s.kitty, "m_cashText"));
         s.levelManager = Add<LevelManager>("Level", canvas);
 
         s.ballContainer = (RectTransform)Node("Balls", canvas).transform;
@@ -66,7 +67,9 @@ public class Scene
 
         s.pins = Enumerable.Range(0, 3).Select(i => MakePin(canvas, i)).ToArray();
         s.wall = Node("Wall", canvas);
+        ((RectTransform)s.wall.transform).sizeDelta = new Vector2(20, 1000);
         s.wall.AddComponent<BoxCollider2D>();
+        s.wall.AddComponent<FitBoxCollider>();
         RectTransform track = (RectTransform)Node("BumperTrack", canvas).transform;
         track.sizeDelta = new Vector2(600, 40);
         s.bumper = Add<Bumper>("Bumper", track);

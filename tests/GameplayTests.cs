@@ -153,11 +153,14 @@ public class GameplayTests : TestBase
     }
 
     [Fact]
-    public void BuyingAnUpgradeSpendsCashRaisesLevelsAndMovementSwingsTheCannonsAfterARestartToo()
+    public void BuyingAnUpgradeSpendsCashRaisesLevelsUpToTheLastAndMovementSwingsTheCannonsAfterARestartToo()
     {
+        SaveDataManager.SetInt("upgrade_level_", "CANNON", 5);
         Scene scene = Scene.Build();
         Frames(1);
         UpgradeCell movement = UpgradeCell(scene, ScriptableUpgrade.Type.CANNON_MOVEMENT);
+        UpgradeCell last = UpgradeCell(scene, ScriptableUpgrade.Type.CANNON);
+        Assert.Equal("-", Scene.Get<Text>(last, "m_cost").text);
         Assert.Equal(8, scene.Cells<UpgradeCell>(scene.upgradesView).Length);
         Assert.Equal("Cannon Movement", Scene.Get<Text>(movement, "m_title").text);
         Assert.Equal("15", Scene.Get<Text>(movement, "m_cost").text);
@@ -178,9 +181,13 @@ public class GameplayTests : TestBase
         Assert.Equal(2, scene.levelManager.GetLevel());
         Assert.Equal("2", Scene.Get<Text>(movement, "m_level").text);
         Assert.Equal("45", Scene.Get<Text>(movement, "m_cost").text);
+        last.OnPurchasePressed();
+        Assert.Equal(5UL, scene.kitty.GetCashAmount());
+        Assert.Equal(5, scene.upgrades.GetLevel(ScriptableUpgrade.Type.CANNON));
 
         for (int restart = 0; restart < 2; restart++)
         {
+            Assert.Equal(2, scene.levelManager.GetLevel());
             Frames(3);
             // 10 degrees of movement, mirrored for the cannon started above 50 degrees.
             Assert.Equal(30 - 10 * Mathf.Cos(Time.time) - 10, scene.cannons[0].transform.localEulerAngles.z, 3);
@@ -199,19 +206,11 @@ public class GameplayTests : TestBase
         scene.bumper.SetWidth(200);
         Assert.Equal(200f, scene.bumper.GetWidth());
         Assert.Equal(new Vector2(200, 20), Scene.Get<BoxCollider2D>(scene.bumper, "m_collider").size);
+        Assert.Equal(new Vector2(20, 1000), scene.wall.GetComponent<BoxCollider2D>().size);
 
-        Text input = Scene.Add<Text>("Input", null);
-        GameObject copy = Scene.Node("Copy", null, false);
-        copy.AddComponent<Text>();
-        Scene.Set(copy.AddComponent<CopyTextValue>(), "m_input", input);
-        copy.SetActive(true);
-        input.text = "42";
-        GameObject fit = Scene.Node("Fit", null);
-        ((RectTransform)fit.transform).sizeDelta = new Vector2(80, 30);
-        fit.AddComponent<BoxCollider2D>();
-        fit.AddComponent<FitBoxCollider>();
+        scene.kitty.AddToKitty(42);
+        scene.kitty.OnCollectPressed();
         Frames(1);
-        Assert.Equal("42", copy.GetComponent<Text>().text);
-        Assert.Equal(new Vector2(80, 30), fit.GetComponent<BoxCollider2D>().size);
+        Assert.Equal("42", Object.FindObjectOfType<CopyTextValue>().GetComponent<Text>().text);
     }
 }

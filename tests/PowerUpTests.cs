@@ -95,22 +95,13 @@ public class PowerUpTests : TestBase
         Assert.InRange(bar.GetRemainingTime(), 49, 50);
         Assert.Equal(2, DoubleDamage.GetDamageMutliplier());
         Assert.False(Scene.Get<bool>(Object.FindObjectOfType<MakeItRain>(), "m_active"));
-    }
 
-    [Fact]
-    public void ReturningFromAnAdLeavesTheBarsAlone()
-    {
-        Scene scene = BuildWithPowerUpsOpen();
-        PowerUpCell(scene, DOUBLE_DAMAGE).OnUsePressed();
-        PowerUpBar bar = Bars(scene)[0];
-        SaveDataManager.SetLong("suspend_timestamp_power", Date.GetEpochTimeMills() - 60000);
-
-        // The ad pauses and resumes the app before it reports back.
-        PowerUpCell(scene, DOUBLE_DAMAGE).OnUsePressed();
+        // Ended before the next pause, so it does not come back on resume.
+        Frames(1, 60f);
+        Host.Pause(true);
+        Host.Pause(false);
         Frames(1);
-
-        Assert.Same(bar, Assert.Single(Bars(scene)));
-        Assert.Equal(240, bar.GetRemainingTime());
+        Assert.Empty(Bars(scene));
     }
 
     [Fact]

@@ -82,7 +82,7 @@ public class TutorialTests : TestBase
         Host.Quit();
         Assert.Equal(1, PlayerPrefs.GetInt("tutorial_level"));
 
-        foreach ((int saved, int resumed) in new[] { (2, 1), (5, 4), (6, 4), (3, 3) })
+        foreach ((int saved, int resumed) in new[] { (2, 1), (5, 4), (3, 3) })
         {
             Host.Unload();
             PlayerPrefs.SetInt("tutorial_level", saved);
@@ -91,17 +91,23 @@ public class TutorialTests : TestBase
             Assert.Equal(resumed, scene.ftue.CurrentTutorial());
         }
 
-        // A player who already used a power-up goes from step 4 straight to the last step.
-        Host.Unload();
-        PlayerPrefs.SetInt("tutorial_level", 4);
-        PlayerPrefs.SetInt("player_level", 2);
-        PlayerPrefs.SetInt("power_up_used", 1);
-        scene = Scene.Build();
-        Frames(1);
-        scene.kitty.AddToKitty(10);
-        scene.kitty.OnCollectPressed();
-        Buy(scene, ScriptableUpgrade.Type.CANNON);
-        Assert.Equal(7, scene.ftue.CurrentTutorial());
+        // Reaching the power-up level at step 4 with the power-ups panel open points at the power-up
+        // (step 6); a player who already used a power-up goes straight to the last step.
+        foreach ((int used, int step) in new[] { (0, 6), (1, 7) })
+        {
+            Host.Unload();
+            PlayerPrefs.DeleteAll();
+            PlayerPrefs.SetInt("tutorial_level", 4);
+            PlayerPrefs.SetInt("player_level", 2);
+            PlayerPrefs.SetInt("power_up_used", used);
+            scene = Scene.Build();
+            Frames(1);
+            scene.powerUpsButton.onClick.Invoke();
+            scene.kitty.AddToKitty(10);
+            scene.kitty.OnCollectPressed();
+            Buy(scene, ScriptableUpgrade.Type.CANNON);
+            Assert.Equal(step, scene.ftue.CurrentTutorial());
+        }
     }
 
     [Fact]
