@@ -62,9 +62,8 @@ public class BallStandard : Ball
 
 			// A bounce effect is spawned under the ball's parent for each contact point.
 			GameObject vfx = Instantiate(m_vfx, transform.parent, false);
-			// Vector2.Angle is unsigned (0 to 180), so normals pointing up or down get the same
-			// rotation.
-			float angle = Vector2.Angle(coll.contacts[i].normal, Vector2.left);
+			// The effect is turned from pointing left to pointing along the contact normal.
+			float angle = Vector2.SignedAngle(Vector2.left, coll.contacts[i].normal);
 			vfx.transform.position = point;
 			vfx.transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
 		}

@@ -30,8 +30,8 @@ public class BouncyBalls : BasePowerUp
     {
         FalafelGameSettings settings = FalafelGameSettingsManager.Instance.GetGameSettings();
         // The settings write to a shared material asset, so every ball using it changes at once,
-        // even balls already spawned.
-        m_ballPhysicsMaterial.bounciness = settings.powerUpSettings.bouncyBalls.normalBounciness;
+        // even balls already spawned; a running boost keeps its active value.
+        m_ballPhysicsMaterial.bounciness = m_active ? settings.powerUpSettings.bouncyBalls.activeBounciness : settings.powerUpSettings.bouncyBalls.normalBounciness;
     }
 
     protected override void HandlePowerUpActivated(ScriptablePowerUp.Type type, bool active)

@@ -112,9 +112,9 @@ public class FTUE : MonoSingleton<FTUE>
                 // is on; upgrade and cash events also serve the passive hints.
                 GameplayEvents.PowerUpActivated += HandlePowerUpActivated;
                 GameplayEvents.LevelUp += HandleLevelUp;
-                GameplayEvents.UpdatedUpgrades += HandleUpdatedUpgrades;
             }
 
+            GameplayEvents.UpdatedUpgrades += HandleUpdatedUpgrades;
             GameplayEvents.UpgradePurchased += HandleUpgradePurchased;
             GameplayEvents.MoreCash += HandleMoreCash;
 

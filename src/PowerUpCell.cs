@@ -94,6 +94,8 @@ public class PowerUpCell : BaseItemCell
             else
             {
                 m_animator.PlayAnimation(ANIM_POWERUPUNAVAILABLE);
+                // The paid cell stays pressable, because its purchase needs no ad.
+                m_button.interactable = m_powerUp.type == ScriptablePowerUp.Type.MULTIPLIER;
                 m_image.color = Color.black;
                 m_vidAnimator.PlayAnimation(ANIM_DEFAULT);
             }

@@ -66,8 +66,8 @@ public class Prestige : MonoSingleton<Prestige>
     private void HandlePrestigeReset()
     {
         m_level = 0;
-        // The totals are recomputed from saved flags. Stars are only switched on here and never
-        // off.
+        // The totals and stars are recomputed from saved flags, so a star follows its ball when
+        // the settings reorder the list.
         m_costMultiplier = 1f;
 
         for (int i = 0; i < m_balls.Count; i++)
@@ -81,6 +81,10 @@ public class Prestige : MonoSingleton<Prestige>
                 // The star index follows the position in the sorted ball list, so m_stars needs at
                 // least as many entries as m_balls.
                 m_stars[i].SetActive(true);
+            }
+            else
+            {
+                m_stars[i].SetActive(false);
             }
         }
     }

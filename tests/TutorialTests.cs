@@ -118,9 +118,13 @@ public class TutorialTests : TestBase
             game["gameplaySettings"]["tutorialSettings"]["fullTutorial"] = false;
             game["gameplaySettings"]["tutorialSettings"]["passiveOffUpgrades"] = 2;
         });
+        PlayerPrefs.SetInt("player_level", 3);
         Scene scene = Scene.Build();
-        scene.kitty.AddToKitty(14);
-        Frames(29);
+        scene.kitty.AddToKitty(27);
+        Frames(1);
+        // Owning the fire ball raises every cost by half; the hints take the new costs at the next purchase.
+        scene.Cells<PrestigeCell>(scene.prestigeView).First(cell => cell.GetBallType() == ScriptablePrestigeBall.Type.FIRE).OnPrestigePressed();
+        Frames(28);
         Assert.False(scene.hand.gameObject.activeSelf);
         Frames(3);
         Assert.Equal("HandTapCentered", scene.hand.playing);
