@@ -1,5 +1,3 @@
-using System.Linq.Expressions;
-using FalafelServerObjects;
 using Kanga;
 
 namespace FalafelServerObjects
@@ -11,10 +9,10 @@ namespace FalafelServerObjects
 	/// </summary>
 	public class FalafelGameSettings : KangaObjects.GameSettings
 	{
-		public FalafelGameSettings.PrestigeBallSettings prestigeBallSettings;
-		public FalafelGameSettings.PowerUpSettings powerUpSettings;
-		public FalafelGameSettings.GameplaySettings gameplaySettings;
-		public FalafelGameSettings.AdSettings adSettings;
+		public PrestigeBallSettings prestigeBallSettings;
+		public PowerUpSettings powerUpSettings;
+		public GameplaySettings gameplaySettings;
+		public AdSettings adSettings;
 		public string doubleRevenueProductID;
 		public string noAdsProductID;
 		public int levelsBetweenSpecialOffer;
@@ -26,13 +24,13 @@ namespace FalafelServerObjects
 		protected override void AddMappings()
 		{
 			base.AddMappings();
-			base.AddMapping<FalafelGameSettings.PrestigeBallSettings>("prestigeBallSettings", () => this.prestigeBallSettings, false);
-			base.AddMapping<FalafelGameSettings.PowerUpSettings>("powerUpSettings", () => this.powerUpSettings, false);
-			base.AddMapping<FalafelGameSettings.GameplaySettings>("gameplaySettings", () => this.gameplaySettings, false);
-			base.AddMapping<FalafelGameSettings.AdSettings>("adSettings", () => this.adSettings, false);
-			base.AddMapping<string>("doubleRevenueProductID", () => this.doubleRevenueProductID, false);
-			base.AddMapping<string>("noAdsProductID", () => this.noAdsProductID, false);
-			base.AddMapping<int>("levelsBetweenSpecialOffer", () => this.levelsBetweenSpecialOffer, false);
+			AddMapping<PrestigeBallSettings>("prestigeBallSettings", () => prestigeBallSettings, false);
+			AddMapping<PowerUpSettings>("powerUpSettings", () => powerUpSettings, false);
+			AddMapping<GameplaySettings>("gameplaySettings", () => gameplaySettings, false);
+			AddMapping<AdSettings>("adSettings", () => adSettings, false);
+			AddMapping<string>("doubleRevenueProductID", () => doubleRevenueProductID, false);
+			AddMapping<string>("noAdsProductID", () => noAdsProductID, false);
+			AddMapping<int>("levelsBetweenSpecialOffer", () => levelsBetweenSpecialOffer, false);
 		}
 		
 		/// <summary>
@@ -50,8 +48,8 @@ namespace FalafelServerObjects
 				
 				protected override void AddMappings()
 				{
-					base.AddMapping<string>("location", () => this.location, false);
-					base.AddMapping<bool>("canShow", () => this.canShow, false);
+					AddMapping<string>("location", () => location, false);
+					AddMapping<bool>("canShow", () => canShow, false);
 				}
 			}
 			
@@ -59,18 +57,18 @@ namespace FalafelServerObjects
 			public long rewardAdInterstitialCooldown;
 			public long firstTimeInterstitialStartDelay;
 			public long interstitialStartDelay;
-			public FalafelGameSettings.AdSettings.InterstitialLocation[] interstitialLocationSettings;
+			public InterstitialLocation[] interstitialLocationSettings;
 			
 			/// <summary>
 			/// AdSettings does not call base.AddMappings, so only these five keys are bound for it.
 			/// </summary>
 			protected override void AddMappings()
 			{
-				base.AddMapping<long>("interstitialGlobalCoolDown", () => this.interstitialGlobalCoolDown, false);
-				base.AddMapping<long>("rewardAdInterstitialCooldown", () => this.rewardAdInterstitialCooldown, false);
-				base.AddMapping<long>("firstTimeInterstitialStartDelay", () => this.firstTimeInterstitialStartDelay, false);
-				base.AddMapping<long>("interstitialStartDelay", () => this.interstitialStartDelay, false);
-				base.AddMapping<FalafelGameSettings.AdSettings.InterstitialLocation[]>("interstitialLocationSettings", () => this.interstitialLocationSettings, false);
+				AddMapping<long>("interstitialGlobalCoolDown", () => interstitialGlobalCoolDown, false);
+				AddMapping<long>("rewardAdInterstitialCooldown", () => rewardAdInterstitialCooldown, false);
+				AddMapping<long>("firstTimeInterstitialStartDelay", () => firstTimeInterstitialStartDelay, false);
+				AddMapping<long>("interstitialStartDelay", () => interstitialStartDelay, false);
+				AddMapping<InterstitialLocation[]>("interstitialLocationSettings", () => interstitialLocationSettings, false);
 			}
 		}
 		
@@ -95,13 +93,13 @@ namespace FalafelServerObjects
 				
 				protected override void AddMappings()
 				{
-					base.AddMapping<float>("pinStrengthScalar", () => this.pinStrengthScalar, false);
-					base.AddMapping<float>("pinMaxRadius", () => this.pinMaxRadius, false);
-					base.AddMapping<float>("pinMinRadius", () => this.pinMinRadius, false);
-					base.AddMapping<float>("pinMaxPower", () => this.pinMaxPower, false);
-					base.AddMapping<float>("pinMinPower", () => this.pinMinPower, false);
-					base.AddMapping<int>("maxNumPins", () => this.maxNumPins, false);
-					base.AddMapping<int>("minNumPins", () => this.minNumPins, false);
+					AddMapping<float>("pinStrengthScalar", () => pinStrengthScalar, false);
+					AddMapping<float>("pinMaxRadius", () => pinMaxRadius, false);
+					AddMapping<float>("pinMinRadius", () => pinMinRadius, false);
+					AddMapping<float>("pinMaxPower", () => pinMaxPower, false);
+					AddMapping<float>("pinMinPower", () => pinMinPower, false);
+					AddMapping<int>("maxNumPins", () => maxNumPins, false);
+					AddMapping<int>("minNumPins", () => minNumPins, false);
 				}
 			}
 			
@@ -114,10 +112,10 @@ namespace FalafelServerObjects
 				
 				protected override void AddMappings()
 				{
-					base.AddMapping<long>("idleTime", () => this.idleTime, false);
-					base.AddMapping<bool>("fullTutorial", () => this.fullTutorial, false);
-					base.AddMapping<int>("powerUpTutorialLevel", () => this.powerUpTutorialLevel, false);
-					base.AddMapping<int>("passiveOffUpgrades", () => this.passiveOffUpgrades, false);
+					AddMapping<long>("idleTime", () => idleTime, false);
+					AddMapping<bool>("fullTutorial", () => fullTutorial, false);
+					AddMapping<int>("powerUpTutorialLevel", () => powerUpTutorialLevel, false);
+					AddMapping<int>("passiveOffUpgrades", () => passiveOffUpgrades, false);
 				}
 			}
 			
@@ -132,18 +130,18 @@ namespace FalafelServerObjects
 				
 				protected override void AddMappings()
 				{
-					base.AddMapping<float>("fudgeFactor", () => this.fudgeFactor, false);
-					base.AddMapping<long>("maxTimeAway", () => this.maxTimeAway, false);
+					AddMapping<float>("fudgeFactor", () => fudgeFactor, false);
+					AddMapping<long>("maxTimeAway", () => maxTimeAway, false);
 				}
 			}
 			
-			public FalafelGameSettings.GameplaySettings.PinSettings pinSettings;
-			public FalafelGameSettings.GameplaySettings.TutorialSettings tutorialSettings;
+			public PinSettings pinSettings;
+			public TutorialSettings tutorialSettings;
 			/// <summary>
 			/// Bound under the key "whileYouWereAwaySettings", which is not the same spelling as
 			/// the type name.
 			/// </summary>
-			public FalafelGameSettings.GameplaySettings.WhileYouWhereAwaySettings whileYouWereAwaySettings;
+			public WhileYouWhereAwaySettings whileYouWereAwaySettings;
 			public int collectButtonTimeout;
 			public int cashAnimationTime;
 			public float collectDoubleChance;
@@ -165,19 +163,19 @@ namespace FalafelServerObjects
 			
 			protected override void AddMappings()
 			{
-				base.AddMapping<FalafelGameSettings.GameplaySettings.PinSettings>("pinSettings", () => this.pinSettings, false);
-				base.AddMapping<FalafelGameSettings.GameplaySettings.TutorialSettings>("tutorialSettings", () => this.tutorialSettings, false);
-				base.AddMapping<FalafelGameSettings.GameplaySettings.WhileYouWhereAwaySettings>("whileYouWereAwaySettings", () => this.whileYouWereAwaySettings, false);
-				base.AddMapping<int>("collectButtonTimeout", () => this.collectButtonTimeout, false);
-				base.AddMapping<int>("cashAnimationTime", () => this.cashAnimationTime, false);
-				base.AddMapping<float>("collectDoubleChance", () => this.collectDoubleChance, false);
-				base.AddMapping<int>("collectDoubleCooldown", () => this.collectDoubleCooldown, false);
-				base.AddMapping<int>("collectDoubleEffectTime", () => this.collectDoubleEffectTime, false);
-				base.AddMapping<int>("timeBeforeAFKBonus", () => this.timeBeforeAFKBonus, false);
-				base.AddMapping<float>("ballPowerMax", () => this.ballPowerMax, false);
-				base.AddMapping<float>("ballPowerMin", () => this.ballPowerMin, false);
-				base.AddMapping<float>("tabletBallPowerMultiplier", () => this.tabletBallPowerMultiplier, false);
-				base.AddMapping<float>("clickCooldown", () => this.clickCooldown, false);
+				AddMapping<PinSettings>("pinSettings", () => pinSettings, false);
+				AddMapping<TutorialSettings>("tutorialSettings", () => tutorialSettings, false);
+				AddMapping<WhileYouWhereAwaySettings>("whileYouWereAwaySettings", () => whileYouWereAwaySettings, false);
+				AddMapping<int>("collectButtonTimeout", () => collectButtonTimeout, false);
+				AddMapping<int>("cashAnimationTime", () => cashAnimationTime, false);
+				AddMapping<float>("collectDoubleChance", () => collectDoubleChance, false);
+				AddMapping<int>("collectDoubleCooldown", () => collectDoubleCooldown, false);
+				AddMapping<int>("collectDoubleEffectTime", () => collectDoubleEffectTime, false);
+				AddMapping<int>("timeBeforeAFKBonus", () => timeBeforeAFKBonus, false);
+				AddMapping<float>("ballPowerMax", () => ballPowerMax, false);
+				AddMapping<float>("ballPowerMin", () => ballPowerMin, false);
+				AddMapping<float>("tabletBallPowerMultiplier", () => tabletBallPowerMultiplier, false);
+				AddMapping<float>("clickCooldown", () => clickCooldown, false);
 			}
 		}
 		
@@ -198,15 +196,15 @@ namespace FalafelServerObjects
 				
 				protected override void AddMappings()
 				{
-					base.AddMapping<int>("duration", () => this.duration, false);
-					base.AddMapping<int>("order", () => this.order, false);
+					AddMapping<int>("duration", () => duration, false);
+					AddMapping<int>("order", () => order, false);
 				}
 			}
 			
 			/// <summary>
 			/// Subclasses call base.AddMappings first so duration and order are bound too.
 			/// </summary>
-			public class MakeItRain : FalafelGameSettings.PowerUpSettings.BaseSetting
+			public class MakeItRain : BaseSetting
 			{
 				public float spawnInterval;
 				
@@ -215,22 +213,22 @@ namespace FalafelServerObjects
 					// Leaving this call out would stop duration and order from being read for this
 					// power-up.
 					base.AddMappings();
-					base.AddMapping<float>("spawnInterval", () => this.spawnInterval, false);
+					AddMapping<float>("spawnInterval", () => spawnInterval, false);
 				}
 			}
 			
-			public class BiggerBalls : FalafelGameSettings.PowerUpSettings.BaseSetting
+			public class BiggerBalls : BaseSetting
 			{
 				public float sizeIncrease;
 				
 				protected override void AddMappings()
 				{
 					base.AddMappings();
-					base.AddMapping<float>("sizeIncrease", () => this.sizeIncrease, false);
+					AddMapping<float>("sizeIncrease", () => sizeIncrease, false);
 				}
 			}
 			
-			public class BouncyBalls : FalafelGameSettings.PowerUpSettings.BaseSetting
+			public class BouncyBalls : BaseSetting
 			{
 				public float normalBounciness;
 				public float activeBounciness;
@@ -238,31 +236,31 @@ namespace FalafelServerObjects
 				protected override void AddMappings()
 				{
 					base.AddMappings();
-					base.AddMapping<float>("normalBounciness", () => this.normalBounciness, false);
-					base.AddMapping<float>("activeBounciness", () => this.activeBounciness, false);
+					AddMapping<float>("normalBounciness", () => normalBounciness, false);
+					AddMapping<float>("activeBounciness", () => activeBounciness, false);
 				}
 			}
 			
-			public FalafelGameSettings.PowerUpSettings.MakeItRain makeItRain;
-			public FalafelGameSettings.PowerUpSettings.BaseSetting doubleDamage;
-			public FalafelGameSettings.PowerUpSettings.BaseSetting doubleProfit;
-			public FalafelGameSettings.PowerUpSettings.BiggerBalls biggerBalls;
-			public FalafelGameSettings.PowerUpSettings.BaseSetting doubleFire;
-			public FalafelGameSettings.PowerUpSettings.BouncyBalls bouncyBalls;
+			public MakeItRain makeItRain;
+			public BaseSetting doubleDamage;
+			public BaseSetting doubleProfit;
+			public BiggerBalls biggerBalls;
+			public BaseSetting doubleFire;
+			public BouncyBalls bouncyBalls;
 			/// <summary>
 			/// Uses the same shape as doubleProfit but is read from its own key.
 			/// </summary>
-			public FalafelGameSettings.PowerUpSettings.BaseSetting iapDoubleProfit;
+			public BaseSetting iapDoubleProfit;
 			
 			protected override void AddMappings()
 			{
-				base.AddMapping<FalafelGameSettings.PowerUpSettings.MakeItRain>("makeItRain", () => this.makeItRain, false);
-				base.AddMapping<FalafelGameSettings.PowerUpSettings.BaseSetting>("doubleDamage", () => this.doubleDamage, false);
-				base.AddMapping<FalafelGameSettings.PowerUpSettings.BaseSetting>("doubleProfit", () => this.doubleProfit, false);
-				base.AddMapping<FalafelGameSettings.PowerUpSettings.BiggerBalls>("biggerBalls", () => this.biggerBalls, false);
-				base.AddMapping<FalafelGameSettings.PowerUpSettings.BaseSetting>("doubleFire", () => this.doubleFire, false);
-				base.AddMapping<FalafelGameSettings.PowerUpSettings.BouncyBalls>("bouncyBalls", () => this.bouncyBalls, false);
-				base.AddMapping<FalafelGameSettings.PowerUpSettings.BaseSetting>("iapDoubleProfit", () => this.iapDoubleProfit, false);
+				AddMapping<MakeItRain>("makeItRain", () => makeItRain, false);
+				AddMapping<BaseSetting>("doubleDamage", () => doubleDamage, false);
+				AddMapping<BaseSetting>("doubleProfit", () => doubleProfit, false);
+				AddMapping<BiggerBalls>("biggerBalls", () => biggerBalls, false);
+				AddMapping<BaseSetting>("doubleFire", () => doubleFire, false);
+				AddMapping<BouncyBalls>("bouncyBalls", () => bouncyBalls, false);
+				AddMapping<BaseSetting>("iapDoubleProfit", () => iapDoubleProfit, false);
 			}
 		}
 		
@@ -283,26 +281,26 @@ namespace FalafelServerObjects
 				
 				protected override void AddMappings()
 				{
-					base.AddMapping<float>("costIncrease", () => this.costIncrease, false);
-					base.AddMapping<int>("availableLevel", () => this.availableLevel, false);
-					base.AddMapping<int>("power", () => this.power, false);
-					base.AddMapping<int>("order", () => this.order, false);
+					AddMapping<float>("costIncrease", () => costIncrease, false);
+					AddMapping<int>("availableLevel", () => availableLevel, false);
+					AddMapping<int>("power", () => power, false);
+					AddMapping<int>("order", () => order, false);
 				}
 			}
 			
-			public FalafelGameSettings.PrestigeBallSettings.PrestigeBall disco;
-			public FalafelGameSettings.PrestigeBallSettings.PrestigeBall energy;
-			public FalafelGameSettings.PrestigeBallSettings.PrestigeBall fire;
-			public FalafelGameSettings.PrestigeBallSettings.PrestigeBall rainbow;
-			public FalafelGameSettings.PrestigeBallSettings.PrestigeBall eyeball;
+			public PrestigeBall disco;
+			public PrestigeBall energy;
+			public PrestigeBall fire;
+			public PrestigeBall rainbow;
+			public PrestigeBall eyeball;
 			
 			protected override void AddMappings()
 			{
-				base.AddMapping<FalafelGameSettings.PrestigeBallSettings.PrestigeBall>("disco", () => this.disco, false);
-				base.AddMapping<FalafelGameSettings.PrestigeBallSettings.PrestigeBall>("energy", () => this.energy, false);
-				base.AddMapping<FalafelGameSettings.PrestigeBallSettings.PrestigeBall>("fire", () => this.fire, false);
-				base.AddMapping<FalafelGameSettings.PrestigeBallSettings.PrestigeBall>("rainbow", () => this.rainbow, false);
-				base.AddMapping<FalafelGameSettings.PrestigeBallSettings.PrestigeBall>("eyeball", () => this.eyeball, false);
+				AddMapping<PrestigeBall>("disco", () => disco, false);
+				AddMapping<PrestigeBall>("energy", () => energy, false);
+				AddMapping<PrestigeBall>("fire", () => fire, false);
+				AddMapping<PrestigeBall>("rainbow", () => rainbow, false);
+				AddMapping<PrestigeBall>("eyeball", () => eyeball, false);
 			}
 		}
 	}

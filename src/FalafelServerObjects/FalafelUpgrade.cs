@@ -16,7 +16,7 @@ namespace FalafelServerObjects
 
 				protected override void AddMappings()
 				{
-					base.AddMapping<float>("movementDegrees", () => this.movementDegrees, false);
+					AddMapping<float>("movementDegrees", () => movementDegrees, false);
 				}
 			}
 
@@ -25,8 +25,8 @@ namespace FalafelServerObjects
 
 			protected override void AddMappings()
 			{
-				base.AddMapping<ulong>("cost", () => this.cost, false);
-				base.AddMapping<Parameters>("parameters", () => this.parameters, false);
+				AddMapping<ulong>("cost", () => cost, false);
+				AddMapping<Parameters>("parameters", () => parameters, false);
 			}
 		}
 
@@ -35,8 +35,8 @@ namespace FalafelServerObjects
 
 		protected override void AddMappings()
 		{
-			base.AddMapping<string>("upgradeType", () => this.upgradeType, false);
-			base.AddMapping<UpgradeLevel[]>("levels", () => this.levels, false);
+			AddMapping<string>("upgradeType", () => upgradeType, false);
+			AddMapping<UpgradeLevel[]>("levels", () => levels, false);
 		}
 	}
 }
