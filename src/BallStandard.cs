@@ -45,7 +45,7 @@ public class BallStandard : Ball
 
 	private void OnCollisionEnter2D(Collision2D coll)
 	{
-		Pin p = coll.gameObject.GetComponent(typeof(Pin)) as Pin;
+		Pin p = coll.gameObject.GetComponent<Pin>();
 		if ( p != null )
 		{
 			// Pins and other surfaces play different clips at the same volume.

@@ -193,11 +193,11 @@ public class FTUE : MonoSingleton<FTUE>
                 m_hand.gameObject.SetActive(true);
                 m_tuts[m_activeTutorial].SetActive(true);
                 break;
-            case 2:
+            case COLLECT_KITTY_TUTORIAL:
                 m_activeTutorial = 1;
                 break;
             case 5:
-            case 6:
+            case POWER_UP_TUTORIAL:
                 m_activeTutorial = 4;
                 break;
         }
@@ -230,7 +230,7 @@ public class FTUE : MonoSingleton<FTUE>
     {
         switch (m_activeTutorial)
         {
-            case 6:
+            case POWER_UP_TUTORIAL:
                 m_upgradesButton.interactable = true;
                 m_handTransform.position = m_upgradesButton.transform.position;
                 m_powerUpScrollView.horizontal = true;
@@ -259,7 +259,7 @@ public class FTUE : MonoSingleton<FTUE>
         {
             switch (m_activeTutorial)
             {
-                case 2:
+                case COLLECT_KITTY_TUTORIAL:
                 {
                     //Scroll down to reveal upgrades
                     m_upgradesButton.onClick.Invoke();
@@ -410,19 +410,17 @@ public class FTUE : MonoSingleton<FTUE>
                     m_tuts[3].SetActive(false);
                     m_activeTutorial++;
 
-                    // The tutorial always teaches Make It Rain, which GetOrder puts first while at
-                    // step 6.
-                    ScriptablePowerUp.Type type = ScriptablePowerUp.Type.MAKE_IT_RAIN;
-
                     m_tuts[4].SetActive(true);
-                    StartCoroutine(OneFrameDelayedPowerUpHand(type));
+                    // The tutorial always teaches Make It Rain, which GetOrder puts first while at
+                    // the power-up tutorial step.
+                    StartCoroutine(OneFrameDelayedPowerUpHand(ScriptablePowerUp.Type.MAKE_IT_RAIN));
                 }
 
                 break;
         }
     }
 
-    IEnumerator OneFrameDelayedPowerUpHand(ScriptablePowerUp.Type index)
+    IEnumerator OneFrameDelayedPowerUpHand(ScriptablePowerUp.Type type)
     {
         yield return null;
 
@@ -430,7 +428,7 @@ public class FTUE : MonoSingleton<FTUE>
         m_upgradesButton.interactable = false;
 
         m_hand.gameObject.SetActive(true);
-        m_handTransform.position = m_powerUps.GetPosition(index);
+        m_handTransform.position = m_powerUps.GetPosition(type);
         m_hand.PlayAnimation(ANIM_HANDTAPCENTEREDROTATED);
     }
 

@@ -104,15 +104,13 @@ public class PowerUpCell : BaseItemCell
 
     public Vector3 GetButtonPosition()
     {
-        Vector3 position = m_button.transform.position;
-
-        return position;
+        return m_button.transform.position;
     }
 
     //Is this the tutorial we are in
     private bool IsTutorial()
     {
-        if (FTUE.Instance.CurrentTutorial() == (int)FTUE.POWER_UP_TUTORIAL)
+        if (FTUE.Instance.CurrentTutorial() == FTUE.POWER_UP_TUTORIAL)
         {
             return true;
         }

@@ -23,9 +23,9 @@ public static class ScriptablePowerUpExtensions
 
     public static int GetOrder(this ScriptablePowerUp obj)
     {
-        // During power-up tutorial step 6, Make It Rain sorts first so the tutorial hand can point
+        // During the power-up tutorial step, Make It Rain sorts first so the tutorial hand can point
         // at it.
-        if (MonoSingleton<FTUE>.Instance.CurrentTutorial() == 6 && obj.type == ScriptablePowerUp.Type.MAKE_IT_RAIN)
+        if (MonoSingleton<FTUE>.Instance.CurrentTutorial() == FTUE.POWER_UP_TUTORIAL && obj.type == ScriptablePowerUp.Type.MAKE_IT_RAIN)
         {
             return -1;
         }
