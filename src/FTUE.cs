@@ -559,7 +559,7 @@ public class FTUE : MonoSingleton<FTUE>
                 case 1:
                     // If an upgrade is already affordable, the collect step is skipped and the
                     // upgrade step runs at once.
-                    if (UpgradeCell.IsPowerupAvailable())
+                    if (UpgradeCell.IsUpgradeAvailable())
                     {
                         m_activeTutorial++;
                         HandleMoreCash();

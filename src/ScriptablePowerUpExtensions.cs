@@ -9,32 +9,32 @@ public static class ScriptablePowerUpExtensions
     /// <summary>
     /// A missing setting or null power-up gives a duration of 0.
     /// </summary>
-    public static int GetDuration(this ScriptablePowerUp obj)
+    public static int GetDuration(this ScriptablePowerUp powerUp)
     {
-        FalafelGameSettings.PowerUpSettings.BaseSetting summary = GetPowerUpSetting(obj);
+        FalafelGameSettings.PowerUpSettings.BaseSetting setting = GetPowerUpSetting(powerUp);
 
-        if(summary != null)
+        if(setting != null)
         {
-            return summary.duration;
+            return setting.duration;
         }
 
         return 0;
     }
 
-    public static int GetOrder(this ScriptablePowerUp obj)
+    public static int GetOrder(this ScriptablePowerUp powerUp)
     {
         // During the power-up tutorial step, Make It Rain sorts first so the tutorial hand can point
         // at it.
-        if (MonoSingleton<FTUE>.Instance.CurrentTutorial() == FTUE.POWER_UP_TUTORIAL && obj.type == ScriptablePowerUp.Type.MAKE_IT_RAIN)
+        if (MonoSingleton<FTUE>.Instance.CurrentTutorial() == FTUE.POWER_UP_TUTORIAL && powerUp.type == ScriptablePowerUp.Type.MAKE_IT_RAIN)
         {
             return -1;
         }
 
-        FalafelGameSettings.PowerUpSettings.BaseSetting summary = GetPowerUpSetting(obj);
+        FalafelGameSettings.PowerUpSettings.BaseSetting setting = GetPowerUpSetting(powerUp);
 
-        if (summary != null)
+        if (setting != null)
         {
-            return summary.order;
+            return setting.order;
         }
 
         return 0;
@@ -43,13 +43,13 @@ public static class ScriptablePowerUpExtensions
     /// <summary>
     /// Returns null for a null power-up or a type with no case here; callers fall back to 0.
     /// </summary>
-    public static FalafelGameSettings.PowerUpSettings.BaseSetting GetPowerUpSetting(this ScriptablePowerUp obj)
+    public static FalafelGameSettings.PowerUpSettings.BaseSetting GetPowerUpSetting(this ScriptablePowerUp powerUp)
     {
         FalafelGameSettings settings = FalafelGameSettingsManager.Instance.GetGameSettings();
 
-        if (obj != null)
+        if (powerUp != null)
         {
-            switch (obj.type)
+            switch (powerUp.type)
             {
                 case ScriptablePowerUp.Type.MAKE_IT_RAIN:
                     return settings.powerUpSettings.makeItRain;

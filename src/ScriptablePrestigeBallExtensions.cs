@@ -9,13 +9,13 @@ public static class ScriptablePrestigeBallExtensions
     /// <summary>
     /// Returns null for a null ball or a type with no case here.
     /// </summary>
-    public static FalafelGameSettings.PrestigeBallSettings.PrestigeBall GetSettings(this ScriptablePrestigeBall obj)
+    public static FalafelGameSettings.PrestigeBallSettings.PrestigeBall GetSettings(this ScriptablePrestigeBall ball)
     {
         FalafelGameSettings settings = FalafelGameSettingsManager.Instance.GetGameSettings();
          
-        if(obj != null)
+        if(ball != null)
         {
-            switch (obj.type)
+            switch (ball.type)
             {
                 case ScriptablePrestigeBall.Type.FIRE:
                     return settings.prestigeBallSettings.fire;
@@ -36,13 +36,13 @@ public static class ScriptablePrestigeBallExtensions
     /// <summary>
     /// Balls without settings sort with order 0.
     /// </summary>
-    public static int GetOrder(this ScriptablePrestigeBall obj)
+    public static int GetOrder(this ScriptablePrestigeBall ball)
     {
-        FalafelGameSettings.PrestigeBallSettings.PrestigeBall summary = GetSettings(obj);
+        FalafelGameSettings.PrestigeBallSettings.PrestigeBall setting = GetSettings(ball);
 
-        if (summary != null)
+        if (setting != null)
         {
-            return summary.order;
+            return setting.order;
         }
 
         return 0;

@@ -24,7 +24,7 @@ public class UpgradeCell : BaseItemCell
     /// <summary>
     /// True when some upgrade's next level is affordable with the cash now.
     /// </summary>
-    public static bool IsPowerupAvailable()
+    public static bool IsUpgradeAvailable()
     {
         return s_cells.Any(cell => cell.m_upgrade != null && cell.GetNextCost() <= MonoSingleton<Kitty>.Instance.GetCashAmount());
     }
